@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+
+namespace BotUpdater
+{
+	public class UpdateManager
+	{
+		public static string FilePath { get; set; }
+
+		public static void Download()
+		{
+			if (FilePath == null)
+			{
+				FilePath = "http://updates.example/TeslaBot/Update/TeslaBot.zip";
+			}
+
+			using (WebClient downloader = new WebClient())
+			{
+				downloader.DownloadFile(FilePath, Path.GetFileName(FilePath));
+			}
+		}
+
+		public static void ReStart()
+		{
+			System.Diagnostics.Process Proc = new System.Diagnostics.Process();
+			string Name = Path.GetFileNameWithoutExtension(FilePath);
+			Name += ".exe";
+			Proc.StartInfo.FileName = Name;
+			Proc.Start();
+			Environment.Exit(0);
+			Process.GetCurrentProcess().Kill();
+		}
+
+		public static void ExtractZip()
+		{
+			string LINE = AppDomain.CurrentDomain.BaseDirectory + Path.GetFileName(FilePath);
+			ExtractZIPFile(LINE, AppDomain.CurrentDomain.BaseDirectory);
+			File.Delete(LINE);
+		}
+
+		public static void ExtractZIPFile(string zipFilePath, string backupFolder)
+		{
+			using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
+			{
+				foreach (ZipArchiveEntry entry in archive.Entries)
+				{
+					try
+					{
+						string destination = Path.Combine(backupFolder, entry.FullName);
+						if (string.IsNullOrEmpty(entry.Name))
+						{
+							Directory.CreateDirectory(destination);
+							continue;
+						}
+						Directory.CreateDirectory(Path.GetDirectoryName(destination));
+						entry.ExtractToFile(destination, true);
+					}
+					catch (PathTooLongException)
+					{
+					}
+				}
+			}
+		}
+	}
+}
