@@ -28,7 +28,7 @@ namespace BotUpdater
 			System.Diagnostics.Process Proc = new System.Diagnostics.Process();
 			string Name = Path.GetFileNameWithoutExtension(FilePath);
 			Name += ".exe";
-			Proc.StartInfo.FileName = Name;
+			Proc.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + Name;
 			Proc.Start();
 			Environment.Exit(0);
 			Process.GetCurrentProcess().Kill();
@@ -36,7 +36,7 @@ namespace BotUpdater
 
 		public static void ExtractZip()
 		{
-			string LINE = AppDomain.CurrentDomain.BaseDirectory + Path.GetFileName(FilePath);
+			string LINE = Path.GetFullPath(Path.GetFileName(FilePath));
 			ExtractZIPFile(LINE, AppDomain.CurrentDomain.BaseDirectory);
 			File.Delete(LINE);
 		}

@@ -10,11 +10,13 @@ namespace BotUpdater.Tests
 		[Fact]
 		public void DownloadAndExtractZipUpdateTheProgramFolder()
 		{
-			// the program's own domain has a base folder that ends in a separator, as ExtractZip expects
+			// the program's own domain has a base folder that ends in a separator
 			string home = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			string source = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 			string zip = Path.Combine(source, "Package.zip");
-			Directory.CreateDirectory(source);
+			// started from a working folder other than its own, where the download lands
+			string work = Path.Combine(source, "work");
+			Directory.CreateDirectory(work);
 			using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
 			{
 				archive.CreateEntry("Logs/");
@@ -29,13 +31,14 @@ namespace BotUpdater.Tests
 			{
 				Directory.Delete(home + "Logs", true);
 			}
-			Environment.CurrentDirectory = home;
+			Environment.CurrentDirectory = work;
 
 			AppDomain domain = AppDomain.CreateDomain("BotUpdater", null, new AppDomainSetup { ApplicationBase = home });
 			try
 			{
 				domain.SetData("FilePath", new Uri(zip).AbsoluteUri);
 				domain.DoCallBack(Update);
+				Assert.False(File.Exists(Path.Combine(work, "Package.zip")));
 			}
 			finally
 			{
@@ -45,7 +48,6 @@ namespace BotUpdater.Tests
 
 			Assert.Equal("new", File.ReadAllText(home + "Data/settings.txt"));
 			Assert.True(Directory.Exists(home + "Logs"));
-			Assert.False(File.Exists(home + "Package.zip"));
 		}
 
 		// as MainWindow_Loaded runs it, up to ReStart, which ends the process
