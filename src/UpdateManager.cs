@@ -49,7 +49,11 @@ namespace BotUpdater
 				{
 					try
 					{
-						string destination = Path.Combine(backupFolder, entry.FullName);
+						string destination = Path.GetFullPath(Path.Combine(backupFolder, entry.FullName));
+						if (!destination.StartsWith(Path.GetFullPath(backupFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+						{
+							throw new IOException("Zip entry would be extracted outside " + backupFolder + ": " + entry.FullName);
+						}
 						if (string.IsNullOrEmpty(entry.Name))
 						{
 							Directory.CreateDirectory(destination);

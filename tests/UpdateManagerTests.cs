@@ -50,6 +50,28 @@ namespace BotUpdater.Tests
 			Assert.True(Directory.Exists(home + "Logs"));
 		}
 
+		[Fact]
+		public void ExtractZIPFileKeepsEntriesInsideTheFolder()
+		{
+			string source = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(source, "folder");
+			string zip = Path.Combine(source, "Package.zip");
+			Directory.CreateDirectory(folder);
+			using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+			{
+				archive.CreateEntry("../outside.txt");
+			}
+			try
+			{
+				Assert.Throws<IOException>(() => UpdateManager.ExtractZIPFile(zip, folder));
+				Assert.False(File.Exists(Path.Combine(source, "outside.txt")));
+			}
+			finally
+			{
+				Directory.Delete(source, true);
+			}
+		}
+
 		// as MainWindow_Loaded runs it, up to ReStart, which ends the process
 		private static void Update()
 		{
