@@ -43,6 +43,7 @@ namespace BotUpdater
 
 		public static void ExtractZIPFile(string zipFilePath, string backupFolder)
 		{
+			string folder = Path.GetFullPath(backupFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
@@ -50,7 +51,7 @@ namespace BotUpdater
 					try
 					{
 						string destination = Path.GetFullPath(Path.Combine(backupFolder, entry.FullName));
-						if (!destination.StartsWith(Path.GetFullPath(backupFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+						if (!destination.StartsWith(folder, StringComparison.Ordinal))
 						{
 							throw new IOException("Zip entry would be extracted outside " + backupFolder + ": " + entry.FullName);
 						}
