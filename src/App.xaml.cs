@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows;
 
 namespace BotUpdater
@@ -10,7 +9,7 @@ namespace BotUpdater
 	{
 		protected override void OnStartup(StartupEventArgs e)
 		{
-			if ((from s in e.Args where true select s).Count() > 0)
+			if (e.Args.Length > 0)
 			{
 				UpdateManager.FilePath = e.Args[0];
 			}
