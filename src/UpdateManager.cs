@@ -25,7 +25,7 @@ namespace BotUpdater
 
 		public static void ReStart()
 		{
-			System.Diagnostics.Process Proc = new System.Diagnostics.Process();
+			Process Proc = new Process();
 			string Name = Path.GetFileNameWithoutExtension(FilePath);
 			Name += ".exe";
 			Proc.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + Name;
