@@ -36,9 +36,9 @@ namespace BotUpdater
 
 		public static void ExtractZip()
 		{
-			string LINE = Path.GetFullPath(Path.GetFileName(FilePath));
-			ExtractZIPFile(LINE, AppDomain.CurrentDomain.BaseDirectory);
-			File.Delete(LINE);
+			string zipFilePath = Path.GetFullPath(Path.GetFileName(FilePath));
+			ExtractZIPFile(zipFilePath, AppDomain.CurrentDomain.BaseDirectory);
+			File.Delete(zipFilePath);
 		}
 
 		public static void ExtractZIPFile(string zipFilePath, string backupFolder)
