@@ -41,19 +41,19 @@ namespace BotUpdater
 			File.Delete(zipFilePath);
 		}
 
-		public static void ExtractZIPFile(string zipFilePath, string backupFolder)
+		public static void ExtractZIPFile(string zipFilePath, string targetFolder)
 		{
-			string folder = Path.GetFullPath(backupFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			string folder = Path.GetFullPath(targetFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
 					try
 					{
-						string destination = Path.GetFullPath(Path.Combine(backupFolder, entry.FullName));
+						string destination = Path.GetFullPath(Path.Combine(targetFolder, entry.FullName));
 						if (!destination.StartsWith(folder, StringComparison.Ordinal))
 						{
-							throw new IOException("Zip entry would be extracted outside " + backupFolder + ": " + entry.FullName);
+							throw new IOException("Zip entry would be extracted outside " + targetFolder + ": " + entry.FullName);
 						}
 						if (string.IsNullOrEmpty(entry.Name))
 						{
